@@ -1,5 +1,4 @@
-// Plays the setup's part and no more: hands SlInstaller1 INSTALLDIR and calls its install or
-// uninstall step, as InstallUtil.exe or a Windows Installer custom action would.
+// Plays the setup's part and no more: hands SlInstaller1 INSTALLDIR and calls its steps.
 using System.Collections;
 using System.Configuration.Install;
 using System.Reflection;
@@ -18,7 +17,7 @@ namespace SlInstaller
             }
             if (args.Length > 1)
                 installer.Context.Parameters["INSTALLDIR"] = args[1];
-            // Installer.Install ends in OnAfterInstall; Mono's Install is empty and the step is protected.
+            // The step that Installer.Install ends with; Mono's Install is empty.
             typeof(SlInstaller1).GetMethod("OnAfterInstall", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(installer, new object[] { new Hashtable() });
         }

@@ -22,13 +22,6 @@ namespace SlInstaller
             return temp + "/apps/http___localhost_5555_ClientBin_SlApp.xap/SlApp.xap";
         }
 
-        string Folder(string name)
-        {
-            Directory.CreateDirectory(temp + "/" + name);
-            File.WriteAllText(temp + "/" + name + "/SlApp.xap", name);
-            return temp + "/" + name + "//";
-        }
-
         string LastError()
         {
             var entry = new EventLog("Application").Entries.Cast<EventLogEntry>().Last();
@@ -41,8 +34,11 @@ namespace SlInstaller
         public void InstallReplacesTheAppAndUninstallRemovesIt()
         {
             var copy = Setup(true);
-            Program.Main(new[] { "install", Folder("A") });
-            Program.Main(new[] { "install", Folder("B") });
+            foreach (var name in new[] { "A", "B" })
+            {
+                File.WriteAllText(Directory.CreateDirectory(temp + "/" + name) + "/SlApp.xap", name);
+                Program.Main(new[] { "install", temp + "/" + name + "//" });
+            }
             Assert.Equal("B", File.ReadAllText(copy));
             Assert.True(EventLog.SourceExists("MyApp"));
             Program.Main(new[] { "uninstall" });
