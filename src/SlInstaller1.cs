@@ -16,11 +16,11 @@ namespace SlInstaller
 
         private string XAP
         {
-            get { string temp = Context.Parameters["INSTALLDIR"];
+            get { string installDir = Context.Parameters["INSTALLDIR"];
                 // Drops the last character of INSTALLDIR before appending the file name, so a
                 // value like "C:\App\\" becomes "C:\App\SlApp.xap"; a missing parameter throws
                 // here.
-                return string.Format("{0}{1}", temp.Substring(0, temp.Length - 1), "SlApp.xap");
+                return string.Format("{0}{1}", installDir.Substring(0, installDir.Length - 1), "SlApp.xap");
             }
         }
 
